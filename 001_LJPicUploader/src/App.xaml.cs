@@ -1,0 +1,7 @@
+#region Using Directives
+#endregion
+
+namespace LJPicUploader {
+  public partial class App {
+  }
+}
