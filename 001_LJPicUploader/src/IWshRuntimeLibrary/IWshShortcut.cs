@@ -13,6 +13,7 @@ namespace IWshRuntimeLibrary
     [TypeIdentifier]
     [DefaultMember("FullName")]
     [Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [ComImport]
     public interface IWshShortcut
     {
