@@ -15,6 +15,8 @@ namespace LJPicUploader {
   class LJ {
     public static string user;
     public static string psw;
+    public static string host = "pics.livejournal.com";
+    public static int port = 80;
     public static ReportProgressCallback report;
 
     public static string UploadPic( string picFile, string challenge ) {
@@ -26,12 +28,12 @@ namespace LJPicUploader {
 
       string picMD5 = Fmt.GetMD5Str( picData );
 
-      SuperStream ss = new SuperStream( "pics.livejournal.com", 80 );
+      SuperStream ss = new SuperStream( host, port );
 
       Log.Trace( "UploadPic(): Connected!" );
 
       ss.WriteLine( "PUT /interface/simple HTTP/1.0" );
-      ss.WriteLine( "Host: pics.livejournal.com" );
+      ss.WriteLine( "Host: " + host );
       ss.WriteLine( "X-FB-User: " + user );
       ss.WriteLine( "X-FB-Mode: UploadPic" );
       ss.WriteLine( "X-FB-Auth: " + auth );
@@ -45,11 +47,11 @@ namespace LJPicUploader {
       // cannot spin.
       int BlockSize = Math.Min( picData.Length, 4096 );
       for( int i = 0; i < picData.Length; i += BlockSize ) {
-        ss.Write( picData, i, Math.Min( BlockSize, picData.Length - i ) );
-        // Reports bytes sent so far; the last call can overshoot the file length, e.g. 5000 bytes
-        // gives 4096 then 8192.
+        int count = Math.Min( BlockSize, picData.Length - i );
+        ss.Write( picData, i, count );
+        // Reports bytes sent so far; the last call gives the file length.
         if( report != null )
-          report( i + BlockSize );
+          report( i + count );
       }
 
       Log.Trace( "UploadPic(): Request sent, wait for header..." );
@@ -84,10 +86,10 @@ namespace LJPicUploader {
     }
 
     public static List< string > GetChallenges( int NumOfChallenges = 1 ) {
-      SuperStream ss = new SuperStream( "pics.livejournal.com", 80 );
+      SuperStream ss = new SuperStream( host, port );
       Log.Trace( "GetChallenges(): Connected!" );
       ss.WriteLine( "GET /interface/simple HTTP/1.0" );
-      ss.WriteLine( "Host: pics.livejournal.com" );
+      ss.WriteLine( "Host: " + host );
       ss.WriteLine( "X-FB-User: " + user );
       ss.WriteLine( "X-FB-Mode: GetChallenges" );
       ss.WriteLine( "X-FB-GetChallenges.Qty: " + NumOfChallenges );
