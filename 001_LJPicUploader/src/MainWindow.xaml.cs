@@ -20,7 +20,7 @@ namespace LJPicUploader
 {
   public partial class MainWindow : Window
   {
-    private const string PasswordKey = "PASSWORD-KEY-PLACEHOLDER";
+    internal const string PasswordKey = "PASSWORD-KEY-PLACEHOLDER";
 
     private static string[] picExts = new string[] { ".BMP", ".GIF", ".ICO", ".JPEG", ".JPG", ".PNG", ".WDP", ".TIF", ".TIFF" };
 

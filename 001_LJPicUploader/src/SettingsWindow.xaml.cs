@@ -21,12 +21,14 @@ namespace LJPicUploader {
 
     public SettingsWindow( string expandSection = null ) {
       InitializeComponent();
+      // The user, URL template and history fields are bound two-way to the settings.
+      DataContext = Properties.Settings.Default;
 
       // A stored value that fails to decrypt, such as one left empty, falls back to an empty
       // password instead of stopping the window from opening.
       try {
         txtPsw.Password = UnivUtils.Cryptography.Crypto.Decrypt( Properties.Settings.Default.LJPsw,
-                                                      "YOUR-PASSWORD-ENCRYPTION-KEY" );
+                                                      MainWindow.PasswordKey );
       }
       catch {
         txtPsw.Password = "";
@@ -58,7 +60,7 @@ namespace LJPicUploader {
     /// </summary>
     private void Window_Closing( object sender, CancelEventArgs e ) {
       Properties.Settings.Default.LJPsw = UnivUtils.Cryptography.Crypto.Encrypt( txtPsw.Password,
-                                                                       "YOUR-PASSWORD-ENCRYPTION-KEY" );
+                                                                       MainWindow.PasswordKey );
     }
   }
 }
