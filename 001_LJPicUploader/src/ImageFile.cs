@@ -20,5 +20,7 @@ namespace LJPicUploader
       FilePath = path;
       IsSelected = true;
     }
+    [JsonConstructor]
+    private ImageFile() { }
   }
 }

@@ -257,9 +257,7 @@ namespace LJPicUploader
         return;
 
       Properties.Settings.Default.LastUsedDir = dlg.SelectedFolder;
-      // Unlike ParseFiles, this adds without the duplicate or extension checks.
-      foreach (string file in dlg.SelectedFiles)
-        picsList.Add(new ImageFile(file));
+      ParseFiles(dlg.SelectedFiles);
     }
 
     private void CopyUploadResult_Click(object sender, RoutedEventArgs e)
