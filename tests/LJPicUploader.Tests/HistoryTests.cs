@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using LJPicUploader;
 using Newtonsoft.Json;
 using Xunit;
 

@@ -40,24 +40,27 @@ namespace LJPicUploader.Tests
 		[Fact]
 		public void DoUndoDropsTheOldestActionAtItsLimit()
 		{
+			Assert.Throws<Exception>(() => new DoUndo<int>(0));
 			var history = new DoUndo<int>(2);
-			history.Do("one", 1);
-			history.Do("two", 2, 3);
+			history.Do("one");
+			history.Do("two");
 			history.Do("three");
 
 			Assert.Equal("three", history.UnDo().Name);
-			var two = history.UnDo();
-			Assert.Equal(new[] { 2, 3 }, two.SubjList);
+			Assert.Equal("two", history.UnDo().Name);
 			Assert.Null(history.UnDo());
 		}
 
 		[Fact]
-		public void UndoActionKeepsOneSubjectInSubj()
+		public void UndoActionPutsOneSubjectInSubjAndSeveralInSubjList()
 		{
-			var action = new UndoAction<string>("rename", "a.jpg");
-			Assert.Equal("a.jpg", action.Subj);
-			Assert.Null(action.SubjList);
-			Assert.ThrowsAny<Exception>(() => new DoUndo<int>(0));
+			var one = new UndoAction<string>("rename", "a.jpg");
+			var several = new UndoAction<string>("remove", "b.jpg", "c.jpg");
+
+			Assert.Equal("a.jpg", one.Subj);
+			Assert.Null(one.SubjList);
+			Assert.Equal(new[] { "b.jpg", "c.jpg" }, several.SubjList);
+			Assert.Null(several.Subj);
 		}
 	}
 }
