@@ -24,37 +24,35 @@ namespace LJPicUploader {
     }
 
     public void Write( LogRecord rec ) {
-      // Log records may come from any thread; the UI update is marshalled to the dispatcher
-      // thread, and Task.Run keeps the caller from blocking on it.
-      Task.Run( () => {
-        this.Dispatcher.Invoke( () => {
-          Brush brush = Brushes.Black;
-          switch( rec.severity ) {
-            case "ERROR":
-              brush = Brushes.Red;
-              break;
-            case "TRACE":
-              brush = Brushes.DarkGray;
-              break;
-            case "DEBUG":
-              brush = Brushes.BlueViolet;
-              break;
-            case "WARN":
-              brush = Brushes.Coral;
-              break;
-            case "INFO":
-              brush = Brushes.Green;
-              break;
-          }
-          Run r = new Run( rec.ToString() ) { Foreground = brush };
+      // Log records may come from any thread; the UI update is queued to the dispatcher thread
+      // in arrival order, without blocking the caller.
+      this.Dispatcher.InvokeAsync( () => {
+        Brush brush = Brushes.Black;
+        switch( rec.severity ) {
+          case "ERROR":
+            brush = Brushes.Red;
+            break;
+          case "TRACE":
+            brush = Brushes.DarkGray;
+            break;
+          case "DEBUG":
+            brush = Brushes.BlueViolet;
+            break;
+          case "WARN":
+            brush = Brushes.Coral;
+            break;
+          case "INFO":
+            brush = Brushes.Green;
+            break;
+        }
+        Run r = new Run( rec.ToString() ) { Foreground = brush };
 
-          // Adds the coloured line and its break together so another record cannot land between
-          // them.
-          lock( txtLog ) {
-            txtLog.Inlines.Add( r );
-            txtLog.Inlines.Add( new LineBreak() );
-          }
-        } );
+        // Adds the coloured line and its break together so another record cannot land between
+        // them.
+        lock( txtLog ) {
+          txtLog.Inlines.Add( r );
+          txtLog.Inlines.Add( new LineBreak() );
+        }
       } );
     }
 

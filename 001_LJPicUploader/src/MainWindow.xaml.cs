@@ -116,7 +116,7 @@ namespace LJPicUploader
     private bool IsPictureFile(string path)
     {
       // Extensions are compared upper-cased, so ".jpg" and ".JPG" both match.
-      return picExts.Contains(Path.GetExtension(path).ToUpper());
+      return picExts.Contains(Path.GetExtension(path).ToUpperInvariant());
     }
 
     private void RegisterSendTo()
@@ -163,6 +163,7 @@ namespace LJPicUploader
       }
       catch
       {
+        LJ.psw = null;
       }
 
       if (LJ.user.Is0() || LJ.psw.Is0())
@@ -180,6 +181,9 @@ namespace LJPicUploader
         return;
       }
 
+      // The button stays disabled until this run ends, so a second run cannot clear the password
+      // under it.
+      ((Button)sender).IsEnabled = false;
       // Network work runs off the UI thread; the code after the await resumes on it.
       await Task.Run(() =>
       {
@@ -188,8 +192,10 @@ namespace LJPicUploader
         try
         {
           // One challenge is fetched per selected picture up front, and each upload pops exactly
-          // one, so the stack never runs empty.
+          // one; a reply with fewer challenges is reported as an error before any upload.
           challenges = new Stack<string>(LJ.GetChallenges(PicsCount));
+          if (challenges.Count < PicsCount)
+            throw new LJException("The server sent fewer upload tokens than pictures.");
         }
         catch (LJException ex)
         {
@@ -220,17 +226,18 @@ namespace LJPicUploader
       lbxFiles.Items.Refresh();
       // The password is kept in memory only for the duration of one upload run.
       LJ.psw = null;
+      ((Button)sender).IsEnabled = true;
     }
 
     private void UploadPic(ImageFile pic, string challenge)
     {
       Log.Info("Uploading " + pic.FilePath, 1);
-      FileInfo info = new FileInfo(pic.FilePath);
-      // The progress maximum is the file size in bytes, so the callback values are expected in
-      // bytes sent.
-      InitProgress(info.Length);
       try
       {
+        FileInfo info = new FileInfo(pic.FilePath);
+        // The progress maximum is the file size in bytes, so the callback values are expected in
+        // bytes sent.
+        InitProgress(info.Length);
         pic.UploadResult = LJ.UploadPic(pic.FilePath, challenge);
         pic.Success = true;
         // Unchecking a successful picture keeps it out of the next upload run.
@@ -342,7 +349,8 @@ namespace LJPicUploader
     private void OnFilePath_Clicked(object sender, MouseButtonEventArgs e)
     {
       ImageFile pic = (ImageFile)((sender as FrameworkElement).TemplatedParent as ContentPresenter).Content;
-      Process.Start(pic.FilePath);
+      if (File.Exists(pic.FilePath))
+        Process.Start(pic.FilePath);
     }
 
     private void OnHelp_Clicked(object sender, MouseButtonEventArgs e)
