@@ -57,19 +57,19 @@ namespace LJPicUploader {
       Log.Trace( "UploadPic(): Request sent, wait for header..." );
 
       // The response header lines are only logged; the first empty line ends the header.
-      string url = ss.ReadLine();
-      while( !url.Is0() ) {
-        Log.Trace( url );
-        url = ss.ReadLine();
+      string header = ss.ReadLine();
+      while( !header.Is0() ) {
+        Log.Trace( header );
+        header = ss.ReadLine();
       }
 
       string reply = "";
       // The body lines are joined without separators, so tags split across lines still match as
       // one string.
-      string rply = ss.ReadLine();
-      while( !rply.Is0() ) {
-        reply += rply;
-        rply = ss.ReadLine();
+      string line = ss.ReadLine();
+      while( !line.Is0() ) {
+        reply += line;
+        line = ss.ReadLine();
       }
 
       ss.Close();
@@ -96,18 +96,18 @@ namespace LJPicUploader {
       ss.WriteLine( "" );
 
       Log.Trace( "GetChallenges(): Request sent, wait for header..." );
-      string ver = ss.ReadLine();
-      while( !ver.Is0() ) {
-        Log.Trace( ver );
-        ver = ss.ReadLine();
+      string header = ss.ReadLine();
+      while( !header.Is0() ) {
+        Log.Trace( header );
+        header = ss.ReadLine();
       }
 
       Log.Trace( "GetChallenges(): Reply:" );
       string reply = "";
-      string rply = ss.ReadLine();
-      while( !rply.Is0() ) {
-        reply += rply;
-        rply = ss.ReadLine();
+      string line = ss.ReadLine();
+      while( !line.Is0() ) {
+        reply += line;
+        line = ss.ReadLine();
       }
       Log.Trace( "GetChallenges(): " + reply );
 
@@ -129,8 +129,8 @@ namespace LJPicUploader {
 
     static void CheckResult( string xml ) {
       // Only the first Error element is raised; its numeric code becomes LJException.code.
-      Regex l = new Regex( "<Error code=[\"'](\\d+)[\"']>(.*?)</Error>", RegexOptions.Compiled );
-      var m = l.Match( xml );
+      Regex error = new Regex( "<Error code=[\"'](\\d+)[\"']>(.*?)</Error>", RegexOptions.Compiled );
+      var m = error.Match( xml );
       if( m.Success )
         throw new LJException( m.Groups[ 2 ].Value, Int32.Parse( m.Groups[ 1 ].Value ) );
     }
