@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System.ComponentModel;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;

@@ -35,7 +35,7 @@ namespace LJPicUploader
       set
       {
         // Marshalled to the UI thread because it is set from inside the background upload task.
-        Dispatcher.Invoke(new Action(() => { txtStatusInfo.Text = value; }));
+        Dispatcher.Invoke(() => { txtStatusInfo.Text = value; });
       }
     }
 
@@ -54,7 +54,7 @@ namespace LJPicUploader
     {
       InitializeComponent();
       Title = Title + Assembly.GetExecutingAssembly().GetName().Version;
-      LJ.report = new ReportProgressCallback(UploadReportCallback);
+      LJ.report = UploadReportCallback;
       RegisterSendTo();
 
       if (Properties.Settings.Default.KeepHistory && File.Exists(HistoryPath))
@@ -80,13 +80,13 @@ namespace LJPicUploader
 
     private void InitProgress(long MaxValue)
     {
-      Dispatcher.Invoke(new Action(() =>
+      Dispatcher.Invoke(() =>
       {
         if (prgStatusUpload.Visibility != Visibility.Visible)
           prgStatusUpload.Visibility = Visibility.Visible;
         prgStatusUpload.Value = 0;
         prgStatusUpload.Maximum = MaxValue;
-      }));
+      });
     }
 
     private void FinishProgress()
@@ -144,12 +144,12 @@ namespace LJPicUploader
 
     private void timerListHint_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
-      Dispatcher.Invoke(new Action(() => { adoListHint.IsAdornerVisible = false; }));
+      Dispatcher.Invoke(() => { adoListHint.IsAdornerVisible = false; });
     }
 
     private void UploadReportCallback(int progress)
     {
-      Dispatcher.Invoke(new Action(() => { CurrProgress = progress; }));
+      Dispatcher.Invoke(() => { CurrProgress = progress; });
     }
 
     private async void UploadPics_Click(object sender, RoutedEventArgs e)
@@ -217,7 +217,7 @@ namespace LJPicUploader
         {
           UploadPic(pic, challenges.Pop());
           uploaded++;
-          StatusText = "Pics: {0} / {1}".F(new object[] { uploaded, PicsCount });
+          StatusText = "Pics: {0} / {1}".F(uploaded, PicsCount);
         }
       });
 
